@@ -285,7 +285,7 @@ namespace Timeline
             {   // 锚点为视图终点
                 zoomedViewSpan = PreViewSpan * factor;  // 起点会按比例变化
                 // 锚点为视图终点情况下，终点的“保证锚点不变”的改变位移
-                zoomedViewStart = PreViewStartValue - ((zoomedViewSpan - PreViewSpan) * 2); // 终点值2倍，保持右比例不变
+                zoomedViewStart = PreViewStartValue - (zoomedViewSpan - PreViewSpan); // the end stays where it is
             }
             else
             {   // 锚点为视图中间

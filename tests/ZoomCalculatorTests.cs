@@ -16,6 +16,7 @@ namespace Timeline.Tests
         [Theory]
         [InlineData(0, 0, 20)]      // anchor at the start: the start stays
         [InlineData(4, -4, 20)]     // anchor inside: it keeps its 40%
+        [InlineData(10, -10, 20)]   // anchor at the end: the end stays
         public void ZoomByFactorKeepsTheAnchor(double anchor, double expectedStart, double expectedSpan)
         {
             var calculator = new ZoomCalculator();

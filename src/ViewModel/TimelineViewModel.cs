@@ -2112,7 +2112,7 @@ namespace Timeline.ViewModel
         /// </summary>
         private void RemovePluginKeyframe(object sender, TitlePluginChangedEventArgs e)
         {
-            int offsetIndex = 1;
+            int offsetIndex = -1;
             switch (e.PluginType)
             {
                 case TitlePluginType.Distort:
