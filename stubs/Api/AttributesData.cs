@@ -203,12 +203,13 @@ namespace Api.AttributesData
         }
 
         /// <summary>
-        /// Sets the key at the time, adding it in time order if there is none.
+        /// Sets the key at the time, adding it in time order if there is none. With no value,
+        /// the key takes the row's current value at that time.
         /// </summary>
         public void AddKeyframe(double time, object value, double documentLength)
         {
             _length = documentLength;
-            value = ToStored(value);
+            value = ToStored(value ?? Interpolate(time / documentLength));
 
             KeyFrameValue existing = Keys.FirstOrDefault(key => key.Time.Equals(time));
             if (existing != null)
