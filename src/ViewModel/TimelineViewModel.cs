@@ -223,9 +223,8 @@ namespace Timeline.ViewModel
             }
 
             int newTitleSelectedIndex = Document.WorkSpace.GetSelectIndex();
-            // TitleList holds captions only, so this is the last caption's index, or -1 with none:
-            // three captions give 2.
-            int defaultTitleSelectedIndex = Math.Max(TitleList.Count()-1, -1);
+            // The last object's index, as AddTitle selects it, or -1 with none: three objects give 2.
+            int defaultTitleSelectedIndex = (int)count - 1;
             // When the new index equals the cached one, bound views see no change and keep a stale
             // selection. The field is briefly set to -1 and announced, so the later notification
             // carries a real change.
@@ -624,9 +623,8 @@ namespace Timeline.ViewModel
                     this.Notify("TitleSelectedIndex");
                     this.Notify("KeyFrameAttributes");
                     this.Notify("CurrentTitle3DTitleAttribute");
-                    // The event carries TitleList[value], so value has to be a caption index below
-                    // TitleList.Count.
-                    Title3DTitleChangedEvent?.Invoke(this, new Title3DTitleChangedEventArgs(Title3DTitleChangedAction.SelectChanged, TitleList[_titleSelectedIndex]));
+                    // The event carries the selected object.
+                    Title3DTitleChangedEvent?.Invoke(this, new Title3DTitleChangedEventArgs(Title3DTitleChangedAction.SelectChanged, this.Document.WorkSpace.GetObject<Title3DRenderTarget>((uint)_titleSelectedIndex)));
                     LoadXYZValue();
                 }
             }
@@ -1496,10 +1494,6 @@ namespace Timeline.ViewModel
                                 // A caption already in the list is not added twice.
                                 TitleList.Add(title3DTitle);
                                 InitTitleAttributeProperties(title3DTitle);
-                                // For a new caption, its position in TitleList becomes the
-                                // selected index.
-                                _titleSelectedIndex = TitleList.Count - 1;
-                                this.Notify("TitleSelectedIndex");
                             }
                             break;
                         case ObjectType.Graphics:
@@ -1516,8 +1510,10 @@ namespace Timeline.ViewModel
                     }
 
                     // The workspace selection moves to the last object, where a newly added object
-                    // is expected to be.
+                    // is expected to be, and the selected index follows it.
                     this.Document.WorkSpace.SetSelectIndex((int)this.Document.WorkSpace.GetObjectCount() - 1);
+                    _titleSelectedIndex = this.Document.WorkSpace.GetSelectIndex();
+                    this.Notify("TitleSelectedIndex");
                     this.Notify("IsEmptyTitle");
                     NotifyAll3DObject();
                     this.Notify("IsEmptyRenderTarget");
@@ -1534,13 +1530,14 @@ namespace Timeline.ViewModel
                     // The index is cached because the field is reset to 0 below, while the event
                     // still has to report where the removed caption was.
                     int titleSelectedIndex = TitleSelectedIndex;//cache value
+                    int captionIndex = TitleList.IndexOf(this.Document.WorkSpace.GetObject<Title3DTitle>((uint)TitleSelectedIndex));
                     this.Document.WorkSpace.RemoveObject<Title3DTitle>(this.Document.WorkSpace.GetObject<Title3DTitle>((uint)TitleSelectedIndex));
-                    TitleList.RemoveAt(TitleSelectedIndex);
-                    Title3DTitleTextes.RemoveAt(TitleSelectedIndex);
+                    TitleList.RemoveAt(captionIndex);
+                    Title3DTitleTextes.RemoveAt(captionIndex);
                     Title3DTitleAttributes.RemoveAt(TitleSelectedIndex);
                     //更新删除文本后的文本序列号
                     _titleSelectedIndex = 0;
-                    // After a delete, the first caption becomes selected.
+                    // After a delete, the first object becomes selected.
                     this.Notify("TitleSelectedIndex");
                     if (this.Document.WorkSpace.GetObjectCount() != 0)
                     {
@@ -1560,10 +1557,10 @@ namespace Timeline.ViewModel
                     LoadXYZValue();
                     UpdateSelectColorFacesList();
 
-                    // The replacement caption is sent only while objects remain; otherwise null.
+                    // The object now selected is sent only while objects remain; otherwise null.
                     Title3DTitleChangedEvent?.Invoke(this, new Title3DTitleChangedEventArgs(Title3DTitleChangedAction.DeleteTitle, new object[] {
                         titleSelectedIndex,
-                        this.Document.WorkSpace.GetObjectCount() > 0 ? TitleList[_titleSelectedIndex] : null
+                        this.Document.WorkSpace.GetObjectCount() > 0 ? this.Document.WorkSpace.GetObject<Title3DRenderTarget>((uint)_titleSelectedIndex) : null
                     }));
                     break;
                 case Title3DTitleChangedAction.SelectChanged:
@@ -1722,8 +1719,7 @@ namespace Timeline.ViewModel
                 case TitleAttributeType.TitleText:
                     SceneListSelectIndex = FindAttributeIndex(CurrentTitle3DTitleAttribute.KeyFrameAttributes, e.TitleAttribute);
                     string newText = (string)e.ChangedValue;
-                    //这句只有标题的时候才有，如果是图形或者线性物体呢？无三维标题就会错
-                    this.Title3DTitleTextes[this.TitleSelectedIndex].Text = newText;
+                    this.Title3DTitleTextes[TitleList.IndexOf(this.Document.WorkSpace.GetObject<Title3DTitle>((uint)this.TitleSelectedIndex))].Text = newText;
                     break;
                 case TitleAttributeType.Style_Gallery_Import:
                     // Imports need a path to an existing file; anything else is ignored.
@@ -3159,7 +3155,7 @@ namespace Timeline.ViewModel
                 PrepareDoAction();
                 int index = this.Document.WorkSpace.GetSelectIndex();
                 this.Document.WorkSpace.RemoveObject<Title3DRenderTarget>(this.Document.WorkSpace.GetObject<Title3DRenderTarget>((uint)index));
-                // The selection is cleared before the reload, which then selects the last caption
+                // The selection is cleared before the reload, which then selects the last object
                 // or none.
                 this.Document.WorkSpace.SetSelectIndex(-1);
 
@@ -3263,6 +3259,7 @@ namespace Timeline.ViewModel
         public void MoveExecuteRoutedEventHandler(object sender, ExecutedRoutedEventArgs e)
         {
             DragType = DragType.Move;
+            SceneListSelectIndex = (int)DragType;
 
             e.Handled = true;
         }
@@ -3272,6 +3269,7 @@ namespace Timeline.ViewModel
         public void RotateExecuteRoutedEventHandler(object sender, ExecutedRoutedEventArgs e)
         {
             DragType = DragType.Rotate;
+            SceneListSelectIndex = (int)DragType;
             e.Handled = true;
         }
         /// <summary>
@@ -3280,6 +3278,7 @@ namespace Timeline.ViewModel
         public void ResizeExecuteRoutedEventHandler(object sender, ExecutedRoutedEventArgs e)
         {
             DragType = DragType.Resize;
+            SceneListSelectIndex = (int)DragType;
             e.Handled = true;
         }
 
