@@ -1,16 +1,19 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using Api;
 using Api.AttributesData;
 using GraphEditor;
 using Timeline;
 using Timeline.ViewModel;
+using Title3DAdapter;
 
 namespace Example
 {
     /// <summary>
-    /// The editor's window around the timeline: its shortcuts, and keyframe drags.
+    /// The editor's window around the timeline: its object list, its shortcuts, and keyframe drags.
     /// </summary>
     public partial class MainWindow : Window
     {
@@ -28,11 +31,38 @@ namespace Example
             Bind(viewModel.MoveCommand, viewModel.MoveExecuteRoutedEventHandler, viewModel.KeyCanExecuteRoutedEventHandler, Key.D1);
             Bind(viewModel.RotateCommand, viewModel.RotateExecuteRoutedEventHandler, viewModel.KeyCanExecuteRoutedEventHandler, Key.D2);
             Bind(viewModel.ResizeCommand, viewModel.ResizeExecuteRoutedEventHandler, viewModel.KeyCanExecuteRoutedEventHandler, Key.D3);
-            Bind(viewModel.ResetCommand, viewModel.ResetExecuteRoutedEventHandler, viewModel.KeyCanExecuteRoutedEventHandler, Key.D0);
+            Bind(viewModel.ResetCommand, viewModel.ResetExecuteRoutedEventHandler, ResetCanExecute, Key.D0);
             Bind(viewModel.CopyKeyframeRoutedCommand, viewModel.CopyExecuteRoutedEventHandler, viewModel.KeyCanExecuteRoutedEventHandler, Key.C);
             Bind(viewModel.PasteKeyframeRoutedCommand, viewModel.PasteExecuteRoutedEventHandler, viewModel.PasteCanExecuteRoutedEventHandler, Key.V);
 
             AddHandler(TimelineKeyframe.KeyframeDragEvent, new RoutedEventHandler(OnKeyframeDrag));
+            viewModel.Title3DTitleChangedEvent += OnTitle3DTitleChanged;
+        }
+
+        /// <summary>
+        /// Ctrl+0 follows the Reset button's rule, so it does nothing without transform rows.
+        /// </summary>
+        private void ResetCanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = _viewModel.ResetTransformCommand.CanExecute(null);
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// Like the editor's scene list: one item per object, and the workspace selection shown.
+        /// </summary>
+        private void OnTitle3DTitleChanged(object sender, Title3DTitleChangedEventArgs e)
+        {
+            WorkSpace workSpace = _viewModel.Document.WorkSpace;
+            ObjectBox.Items.Clear();
+            for (uint i = 0; i < workSpace.GetObjectCount(); i++)
+                ObjectBox.Items.Add(i + " " + workSpace.GetObject<Title3DRenderTarget>(i).GetObjectType());
+            ObjectBox.SelectedIndex = workSpace.GetSelectIndex();
+        }
+
+        private void ObjectBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            _viewModel.TitleSelectedIndex = ObjectBox.SelectedIndex;
         }
 
         /// <summary>
