@@ -1530,8 +1530,9 @@ namespace Timeline.ViewModel
                     // The index is cached because the field is reset to 0 below, while the event
                     // still has to report where the removed caption was.
                     int titleSelectedIndex = TitleSelectedIndex;//cache value
-                    int captionIndex = TitleList.IndexOf(this.Document.WorkSpace.GetObject<Title3DTitle>((uint)TitleSelectedIndex));
-                    this.Document.WorkSpace.RemoveObject<Title3DTitle>(this.Document.WorkSpace.GetObject<Title3DTitle>((uint)TitleSelectedIndex));
+                    Title3DTitle deletedTitle = this.Document.WorkSpace.GetObject<Title3DTitle>((uint)TitleSelectedIndex);
+                    int captionIndex = TitleList.IndexOf(deletedTitle);
+                    this.Document.WorkSpace.RemoveObject<Title3DTitle>(deletedTitle);
                     TitleList.RemoveAt(captionIndex);
                     Title3DTitleTextes.RemoveAt(captionIndex);
                     Title3DTitleAttributes.RemoveAt(TitleSelectedIndex);
