@@ -391,10 +391,12 @@ namespace Timeline
                         if (!double.IsNaN(EndAspectRate)) diff *= EndAspectRate;
                         break;
                     case BoundaryViolation.RangeStart:
-                        diff = (PreViewStartValue - _rangeStart) * EndAspectRate;
+                        // The start moves by exactly diff.
+                        diff = _rangeStart - PreViewStartValue;
                         break;
                     case BoundaryViolation.RangeEnd:
-                        diff = (PreViewStartValue + PreViewSpan - _rangeEnd) * EndAspectRate;
+                        // The end moves by -diff * (1 - EndAspectRate) / EndAspectRate.
+                        diff = (PreViewStartValue + PreViewSpan - _rangeEnd) * EndAspectRate / (1 - EndAspectRate);
                         break;
                 }
                 result = ZoomByViewStartDiffCore(diff, out zoomedViewStart, out zoomedViewSpan);
@@ -455,10 +457,12 @@ namespace Timeline
                         if (!double.IsNaN(StartAspectRate)) diff *= StartAspectRate;
                         break;
                     case BoundaryViolation.RangeStart:
-                        diff = (_rangeStart - PreViewStartValue) * StartAspectRate;
+                        // The start moves by -diff * EndAspectRate / StartAspectRate.
+                        diff = (PreViewStartValue - _rangeStart) * StartAspectRate / EndAspectRate;
                         break;
                     case BoundaryViolation.RangeEnd:
-                        diff = (_rangeEnd - PreViewStartValue - PreViewSpan) * StartAspectRate;
+                        // The end moves by exactly diff.
+                        diff = _rangeEnd - PreViewStartValue - PreViewSpan;
                         break;
                 }
                 result = ZoomByViewEndDiffCore(diff, out zoomedViewStart, out zoomedViewSpan);

@@ -103,6 +103,11 @@ namespace Timeline.Tests
             // The retry lands on the range start with the anchor still at 40%: 0..15.
             Assert.True(calculator.ZoomByFactor(2, out double start, out double span));
             AssertView(0, 15, start, span);
+            // A start or end diff that pushes the start past 0 lands on the same view.
+            Assert.True(calculator.ZoomByViewStartDiff(-4, out start, out span));
+            AssertView(0, 15, start, span);
+            Assert.True(calculator.ZoomByViewEndDiff(6, out start, out span));
+            AssertView(0, 15, start, span);
 
             calculator.AutoAdjustMode = false;
             Assert.False(calculator.ZoomByFactor(2, out start, out span));
