@@ -32,9 +32,11 @@ namespace Timeline
 
             // 时间 = 可视区域起始时间 + 鼠标位置 * 可视区域时间范围 / 控件的长度
             double margin = position.X;
-            // Example: start 10, span 5, width 500 and mouse x 100 give time 11.
-            if (!double.IsInfinity(margin))
-                return time + margin * timeSpan / actualWidth;
+            // Example: start 10, span 5, width 500 and mouse x 100 give time 11. A width of 0,
+            // before layout, gives 0.
+            double result = time + margin * timeSpan / actualWidth;
+            if (double.IsFinite(result))
+                return result;
             else
                 return 0;
         }

@@ -2019,6 +2019,7 @@ namespace Timeline.ViewModel
 
                         attribute.AddKeyframe(Position, e.ChangedValue, DocumentLength);
 
+                        TitlePluginChangedEvent?.Invoke(sender, e);
                         break;
                     }
                 case TitlePluginType.Explosion:
@@ -2786,6 +2787,11 @@ namespace Timeline.ViewModel
                     // This relies on exact double equality with the playhead, as when isOnKeyFrame
                     // was computed.
                     KeyFrameValue keyframe = keyframeList.First(keyframe1 => keyframe1.Time.Equals(Position));
+                    int keyframeAttributeIndex = KeyFrameAttributes.IndexOf(keyframeAttribute);
+                    // The undo point is opened before the key is removed, and only when the row
+                    // belongs to the selected object.
+                    if (keyframeAttributeIndex != -1)
+                        PrepareDoAction();
 
                     keyframe.IsVisible = false;
                     keyframeAttribute.KeyframeList.Remove(keyframe);
@@ -2794,14 +2800,10 @@ namespace Timeline.ViewModel
                     keyframeAttribute.IsOnKeyframe = 1;
                     if (keyframeAttribute.KeyframeList.Count == 0)
                         keyframeAttribute.IsEnableAllFrames = false;
-                    int keyframeAttributeIndex = KeyFrameAttributes.IndexOf(keyframeAttribute);
 
                     //检查当前位置的关键帧状态
                     if (keyframeAttributeIndex != -1)
                     {
-                        // The undo point is opened only when the row belongs to the selected
-                        // object.
-                        PrepareDoAction();
                         TitleAttributeChangedEvent?.Invoke(this, new TitleAttributeChangedEventArgs((TitleAttributeType)keyframeAttributeIndex, Position, false));
                     }
                 }
@@ -3506,7 +3508,7 @@ namespace Timeline.ViewModel
         {
             // Rows 0 to 2 are taken as position, orientation and scale. Only rows away from their
             // default are keyed, each at the playhead with the default value.
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 3 && i < CurrentTitle3DTitleAttribute.KeyFrameAttributes.Count(); i++)
             {
                 ITitle3DTitleKeyFrameAttribute attribute = CurrentTitle3DTitleAttribute.KeyFrameAttributes[i];
                 DoubleThreeValue value = (DoubleThreeValue)attribute.Interpolate(Position / DocumentLength);
