@@ -4,6 +4,7 @@ using System.Windows;
 using Api.AttributesData;
 using Api;
 using System.Windows.Input;
+using Timeline.ViewModel;
 
 namespace Timeline
 {
@@ -92,14 +93,12 @@ namespace Timeline
             if (keyframe == null) return;
             TimeRangeListBox trlb = thumb.Tag as TimeRangeListBox;
             TimeRangeListBox parentListBox = trlb.Tag as TimeRangeListBox;
-            global::Timeline.ViewModel.TimelineViewModel tvm = parentListBox.DataContext as global::Timeline.ViewModel.TimelineViewModel;
+            TimelineViewModel tvm = parentListBox.DataContext as TimelineViewModel;
             //清除所有当前树节点下关键帧的选中状态
             tvm.ClearAllKeyframeSelected();
 
-            KeyFrameValue keyframe_tmp = thumb.DataContext as KeyFrameValue;
-
             // Flipped only after the view model has cleared the keyframe selection.
-            keyframe_tmp.IsSelected = !keyframe_tmp.IsSelected;
+            keyframe.IsSelected = !keyframe.IsSelected;
 
             //可交互thumb获得焦点
             thumb.Focus();
