@@ -267,7 +267,7 @@ namespace Timeline.ViewModel
                 return;
             
             Point pos = Mouse.GetPosition(array.GetValue(0) as IInputElement);
-            double length = (double)(array.GetValue(1));
+            double length = (double)array.GetValue(1);
 
             if (Double.IsInfinity(pos.X))
                 return;
@@ -1412,7 +1412,7 @@ namespace Timeline.ViewModel
         public void Title3DTitleChanged(object sender, Title3DTitleChangedEventArgs e)
         {
             // Calls from this instance are ignored, so internal callers pass null as the sender.
-            if ((object)sender == this)//Notification from self.
+            if (sender == this)//Notification from self.
                 return;
 
             switch (e.Action)
@@ -1463,7 +1463,7 @@ namespace Timeline.ViewModel
                         if (tempCount == uint.MaxValue || tempCount == 0)
                             _titleSelectedIndex = 0;
                         else
-                            _titleSelectedIndex = Math.Min(Convert.ToInt32(tempCount - (uint)1), _titleSelectedIndex);
+                            _titleSelectedIndex = Math.Min(Convert.ToInt32(tempCount - 1), _titleSelectedIndex);
                         document.WorkSpace.SetSelectIndex(_titleSelectedIndex);
                         this.Notify("TitleSelectedIndex");
                         this.Notify("IsEmptyTitle");
@@ -1756,7 +1756,7 @@ namespace Timeline.ViewModel
                             // The new caption is created and then selected as the last object, so
                             // the style lands on it.
                             this.AddNew3DTitleCommand.Execute(null);
-                            this.Document.WorkSpace.SetSelectIndex(Convert.ToInt32(this.Document.WorkSpace.GetObjectCount() - (uint)1));
+                            this.Document.WorkSpace.SetSelectIndex(Convert.ToInt32(this.Document.WorkSpace.GetObjectCount() - 1));
                         }
                         // From here on, the loaded object is taken to be the last object in the
                         // workspace.
@@ -3142,7 +3142,7 @@ namespace Timeline.ViewModel
         public void Delete3DTitleChanged(object sender, EventArgs e)
         {
             // Calls from this instance are ignored, and nothing happens with an empty workspace.
-            if ((object)sender == this)
+            if (sender == this)
                 return;
             //Prepare for delete.
             if (this.Document.WorkSpace.GetObjectCount() != 0)
@@ -3374,11 +3374,11 @@ namespace Timeline.ViewModel
             if (CurrentTitle3DTitleAttribute == null || CurrentTitle3DTitleAttribute.KeyFrameAttributes == null)
                 return false;
 
-            ITitle3DTitleKeyFrameAttribute keyFrameAttribute_1 = FindAttribute(CurrentTitle3DTitleAttribute.KeyFrameAttributes, TitleAttributeType.Position);
-            if (keyFrameAttribute_1 == null)
+            ITitle3DTitleKeyFrameAttribute positionAttribute = FindAttribute(CurrentTitle3DTitleAttribute.KeyFrameAttributes, TitleAttributeType.Position);
+            if (positionAttribute == null)
                 return false;
 
-            object obj = keyFrameAttribute_1.Interpolate(Position / DocumentLength);
+            object obj = positionAttribute.Interpolate(Position / DocumentLength);
             if (obj == null)
                 return false;
 
