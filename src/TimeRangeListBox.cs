@@ -35,10 +35,10 @@ namespace Timeline
                 FrameworkElement fr = item as FrameworkElement;
                 if (fr != null)
                 {
-                    ListBoxItem item1 = fr as ListBoxItem;
+                    ListBoxItem listBoxItem = fr as ListBoxItem;
                     int i;
                     for (i = 0; i < Items.Count; i++)
-                        if (item1.DataContext == Items[i]) break;
+                        if (listBoxItem.DataContext == Items[i]) break;
 
                     if (i < Items.Count)
                         this.SelectedIndex = i;
